@@ -1,0 +1,4 @@
+/// <summary>
+/// PUNCH is 0 and the default value, and the others follow in declared order.
+/// </summary>
+public enum ButtonMap { PUNCH, KICK, SPECIAL, THROW };
