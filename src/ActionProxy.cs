@@ -14,9 +14,9 @@ using UnityEngine;
 public class ActionProxy : MonoBehaviour
 {
     /// <summary>
-    /// Intended as -1 or 1; 0 until input sets it, which gives a degenerate look rotation.
+    /// Intended as -1 or 1; 1, facing +x, until input sets it.
     /// </summary>
-    public float FacingDir = 0;
+    public float FacingDir = 1;
 
     // Controls max aceel a character can freefall
     public float GravityScale = 0.2f;

@@ -273,14 +273,14 @@ public partial class Combatant : MonoBehaviour
     /// The targets must be alive and have a Combatant with a controller. They must lie within about
     /// 72.5 degrees of forward (dot &gt;= 0.3), and the squared gap between the two controllers'
     /// closest bound points must be under weaponRange. Example: aRange 5 and radius 0.3 give (5 +
-    /// 0.6) * (5 * 0.6) = 16.8.
+    /// 0.6) * (5 + 0.6) = 31.36.
     /// </summary>
     public List<GameObject> queryFacingEnemies(float aRange)
     {
         List<GameObject> result = new List<GameObject>();
         CharacterController cc = mCController;
         float p = CharacterRadius * 2;
-        float weaponRange = ((aRange + p) * (aRange * p));
+        float weaponRange = ((aRange + p) * (aRange + p));
       
         int enemyCount = Enemies.Count;
         // The loop runs backwards so destroyed (null) enemies can be removed from the list in
@@ -324,6 +324,48 @@ public partial class Combatant : MonoBehaviour
             }
         }
         return result;
+    }
+
+    /// <summary>
+    /// The nearest enemy, or null with the three values left as they were. aDist is the distance
+    /// between the two fighters, aNormal the unit direction toward the enemy, and aIsBlocked whether
+    /// a ray toward it on the Default layer first hits something else.
+    /// </summary>
+    public GameObject queryClosestEnemy(ref float aDist, ref Vector3 aNormal, ref bool aIsBlocked)
+    {
+        GameObject closest = null;
+        float closestDist = float.MaxValue;
+
+        // Backwards, so destroyed (null) enemies can be removed in place.
+        for (int cnt = Enemies.Count - 1; cnt >= 0; cnt--)
+        {
+            GameObject enemy = Enemies[cnt];
+
+            if (enemy == null)
+            {
+                Enemies.RemoveAt(cnt);
+                continue;
+            }
+
+            float d = Vector3.Distance(enemy.transform.position, transform.position);
+            if (d < closestDist)
+            {
+                closestDist = d;
+                closest = enemy;
+            }
+        }
+
+        if (closest != null)
+        {
+            aDist = closestDist;
+            aNormal = (closest.transform.position - transform.position).normalized;
+
+            // The ground has no collider of its own, so a ground hit counts as blocked too.
+            RaycastHit hit;
+            aIsBlocked = Physics.Raycast(transform.position, aNormal, out hit, aDist, 1 << RAYCASTMASK) &&
+                (hit.collider == null || hit.collider.gameObject != closest);
+        }
+        return closest;
     }
 
     public void scanTelegraphs()

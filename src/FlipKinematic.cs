@@ -22,7 +22,7 @@ public class FlipKinematic : KinematicNode
 
     public override string getNextKinematic()
     {
-        return "RunTurnKinematic";
+        return "RunKinematic";
     }
 
     public override bool hasComplete()
