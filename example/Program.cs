@@ -139,8 +139,9 @@ public static class Program
         string text = "frame " + Time.frameCount + " | ";
         GameObject player = GameObject.Find("Player");
         if (player != null) {
-            text += string.Format("player x {0:F2} y {1:F2} {2} hp {3} | ", player.transform.position.x, player.transform.position.y,
-                player.GetComponent<KinematicStateMachine>().ActiveNodeName, player.GetComponent<CharacterStats>().Health);
+            text += string.Format("player x {0:F2} y {1:F2} {2} hp {3} best {4} | ", player.transform.position.x, player.transform.position.y,
+                player.GetComponent<KinematicStateMachine>().ActiveNodeName, player.GetComponent<CharacterStats>().Health,
+                player.GetComponent<PlayerStats>().BestDist);
         }
         else {
             text += "player gone | ";
@@ -157,6 +158,11 @@ public static class Program
             }
         }
         GameDirector director = Camera.main.GetComponent<GameDirector>();
-        return text + string.Format("combo {0} | timeScale {1:F2} | camera {2}", director.ComboCount, Time.timeScale, Runnable.CameraStateName());
+        text += string.Format("combo {0} | timeScale {1:F2} | camera {2}", director.ComboCount, Time.timeScale, Runnable.CameraStateName());
+        Transform gameOver = Camera.main.transform.Find("GameOver");
+        if (gameOver.gameObject.activeSelf) {
+            text += " | game over: " + gameOver.Find("GameOverScore").GetComponent<TMPro.TextMeshPro>().text.Replace('\n', ' ').Replace('\t', ' ');
+        }
+        return text;
     }
 }

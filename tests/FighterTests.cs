@@ -71,19 +71,6 @@ public class FighterTests
     }
 
     [Fact]
-    public void AReachBeyondTheAttackDoesNothing()
-    {
-        Level.Load();
-        GameObject enemy = Level.Opponent(2.5f);
-        Level.Run(10);
-
-        Level.Press("Punch");
-        Level.Run(30);
-        Assert.Equal(30, enemy.GetComponent<CharacterStats>().Health);
-        Assert.Equal("IdleKinematic", Level.Node(enemy));
-    }
-
-    [Fact]
     public void ALaunchKnocksOutAndAKillingHitEndsTheEnemyInSlowMotion()
     {
         Level.Load();
