@@ -256,7 +256,6 @@ namespace UnityEngine
 
         public Bounds(Vector3 aCenter, Vector3 aSize) { center = aCenter; extents = aSize * 0.5f; }
 
-        public Vector3 size { get { return extents * 2; } }
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
 
