@@ -23,6 +23,9 @@ public class PlayerStats : CharacterStats
 
     private void Update()
     {
+        if (Health == 0) {
+            return;
+        }
         MaxDist = System.Math.Max(MaxDist, (int)Mathf.Floor(transform.position.x - mStartX));
         BestDist = System.Math.Max(BestDist, MaxDist);
     }

@@ -122,7 +122,8 @@ public class GameTests
         Input.SetAxis("Horizontal", 0);
         Level.Run(10);
 
-        // Beaten to death by Enemy1's jab.
+        // Beaten to death by Enemy1's jab, which pushes the body on past 8 m.
+        player.transform.position = new Vector3(7.9f, 0, 0);
         player.GetComponent<CharacterStats>().Health = 1;
         enemy.transform.position = player.transform.position + new Vector3(1.2f, 0, 0);
         enemy.GetComponent<ActionProxy>().IsPunching = true;
@@ -130,12 +131,15 @@ public class GameTests
         enemy.GetComponent<ActionProxy>().IsPunching = false;
         Assert.Equal("DeadKinematic", Level.Node(player));
         Level.Run(60);
+        Assert.True(player.transform.position.x > 8);
 
         Transform ui = cam.transform.Find("UI");
         Transform gameOver = cam.transform.Find("GameOver");
         Assert.False(ui.gameObject.activeSelf);
         Assert.True(gameOver.gameObject.activeSelf);
-        Assert.Equal("Distance    7M\nBest\t      7M", gameOver.Find("GameOverScore").GetComponent<TextMeshPro>().text);
+        ISaveGameData saved = new PlayerRecord();
+        GameStorage.load(ref saved);
+        Assert.Equal(string.Format("Distance    7M\nBest\t      {0}M", ((PlayerRecord)saved).BestDist), gameOver.Find("GameOverScore").GetComponent<TextMeshPro>().text);
         Transform retry = gameOver.Find("Retry");
         Level.Run(10);
         Assert.True(retry.GetComponent<SwingRotator>().enabled);

@@ -30,8 +30,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode aKey) { return sKeys.ContainsKey(aKey); }
         public static bool GetMouseButtonDown(int aButton) { return isDown(sMouseButtons, aButton); }
 
-        public static int touchCount { get { return sTouches.Length; } }
-        public static Touch GetTouch(int aIndex) { return sTouches[aIndex]; }
         public static Touch[] touches { get { return (Touch[])sTouches.Clone(); } }
 
         public static void SetAxis(string aName, float aValue) { sAxes[aName] = aValue; }

@@ -87,8 +87,6 @@ namespace UnityEngine
         public void CrossFade(int aStateHash, float aDuration, int aLayer = -1, float aNormalizedTime = float.NegativeInfinity) { Play(aStateHash); }
         public void SetFloat(string aName, float aValue) { SetFloat(StringToHash(aName), aValue); }
         public void SetFloat(int aHash, float aValue) { mFloats[aHash] = aValue; }
-        public float GetFloat(string aName) { return GetFloat(StringToHash(aName)); }
-        public float GetFloat(int aHash) { return mFloats.TryGetValue(aHash, out float value) ? value : 0; }
         public bool IsInTransition(int aLayer) { return false; }
     }
 

@@ -71,13 +71,10 @@ namespace UnityEngine
         public Vector3 angularVelocity;
         public float drag;
         public float angularDrag = 0.05f;
-        public float mass = 1;
-        public bool isKinematic;
-        public bool useGravity = true;
 
         public void AddForce(Vector3 aForce, ForceMode aMode = ForceMode.Force)
         {
-            velocity += aMode == ForceMode.Impulse ? aForce / mass : aForce / mass * Time.fixedDeltaTime;
+            velocity += aMode == ForceMode.Impulse ? aForce : aForce * Time.fixedDeltaTime;
         }
     }
 
@@ -146,12 +143,10 @@ namespace UnityEngine
         {
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>()) {
                 CharacterController controller = body.GetComponent<CharacterController>();
-                if (body.isKinematic || (controller != null && controller.enabled)) {
+                if (controller != null && controller.enabled) {
                     continue;
                 }
-                if (body.useGravity) {
-                    body.velocity += gravity * aDelta;
-                }
+                body.velocity += gravity * aDelta;
                 body.velocity *= Mathf.Clamp01(1 - body.drag * aDelta);
                 Vector3 position = body.transform.position + body.velocity * aDelta;
                 // The ground stops a body that reaches it.
