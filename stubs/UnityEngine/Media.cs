@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: the Animator and audio only record what they are told; nothing is
-// animated or heard.
+// Stand-in for the Unity engine: the Animator only records the state it is told to play, and audio
+// only logs its clips; nothing is animated or heard.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -61,8 +61,6 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public float playbackTime;
 
-        private readonly Dictionary<int, float> mFloats = new Dictionary<int, float>();
-
         /// <summary>
         /// The state last played or faded to.
         /// </summary>
@@ -85,8 +83,8 @@ namespace UnityEngine
         public void Play(int aStateHash, int aLayer = -1, float aNormalizedTime = float.NegativeInfinity) { StateName = sNames[aStateHash]; }
         public void CrossFade(string aState, float aDuration, int aLayer = -1, float aNormalizedTime = float.NegativeInfinity) { Play(aState); }
         public void CrossFade(int aStateHash, float aDuration, int aLayer = -1, float aNormalizedTime = float.NegativeInfinity) { Play(aStateHash); }
-        public void SetFloat(string aName, float aValue) { SetFloat(StringToHash(aName), aValue); }
-        public void SetFloat(int aHash, float aValue) { mFloats[aHash] = aValue; }
+        public void SetFloat(string aName, float aValue) { }
+        public void SetFloat(int aHash, float aValue) { }
         public bool IsInTransition(int aLayer) { return false; }
     }
 

@@ -123,15 +123,9 @@ namespace UnityEngine
             return sIgnored[aLayer1, aLayer2];
         }
 
-        private static List<Collider> liveColliders()
+        private static Collider[] liveColliders()
         {
-            List<Collider> found = new List<Collider>();
-            foreach (GameObject go in Engine.sObjects) {
-                if (go.activeInHierarchy) {
-                    found.AddRange(go.GetComponents<Collider>());
-                }
-            }
-            return found.FindAll(c => c.enabled);
+            return System.Array.FindAll(Object.FindObjectsOfType<Collider>(), c => c.enabled);
         }
 
         private static bool isLive(Collider aCollider)
@@ -157,10 +151,10 @@ namespace UnityEngine
                 body.transform.position = position;
             }
 
-            List<Collider> colliders = liveColliders();
+            Collider[] colliders = liveColliders();
             Dictionary<long, (Collider, Collider)> overlaps = new Dictionary<long, (Collider, Collider)>();
-            for (int i = 0; i < colliders.Count; i++) {
-                for (int j = i + 1; j < colliders.Count; j++) {
+            for (int i = 0; i < colliders.Length; i++) {
+                for (int j = i + 1; j < colliders.Length; j++) {
                     Collider a = colliders[i];
                     Collider b = colliders[j];
                     if ((a.isTrigger || b.isTrigger) && a.transform.root != b.transform.root &&
