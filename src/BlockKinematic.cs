@@ -164,7 +164,7 @@ public class BlockKinematic : KinematicNode
     {
         if( aIsFinalFrame && mCurrentBlock != null && mCurrentBlock.SFX != null )
         {
-            AudioSource.PlayClipAtPoint(mCurrentBlock.SFX, Vector3.zero);
+            AudioSource.PlayClipAtPoint(mCurrentBlock.SFX, transform.position);
         }
     }
 

@@ -31,14 +31,14 @@ public class BulletTime : MonoBehaviour
         mSources = FindObjectsOfType<AudioSource>();
 
         aSpeedUnit = Mathf.Clamp01(aSpeedUnit);
-        // Rates are built from the current scale, so a call made mid-effect starts from wherever
-        // time is now. For example, from 1 to 0.5 over 0.1 s gives -5 per second in and +5 per
-        // second out.
+        // The rate in is built from the current scale, so a call made mid-effect starts from
+        // wherever time is now; the rate out goes from the target back to 1. For example, from 1
+        // to 0.5 over 0.1 s gives -5 per second in and +5 per second out.
         float speedDifference = aSpeedUnit - Time.timeScale;
 
         // A zero duration means no easing. The next update snaps straight to the target.
         mLerpInSpeed = aTransitionInDuration > 0 ? speedDifference / aTransitionInDuration : 0;
-        mLerpOutSpeed = aTransitionOutDuration > 0 ? -speedDifference / aTransitionOutDuration : 0;
+        mLerpOutSpeed = aTransitionOutDuration > 0 ? (1f - aSpeedUnit) / aTransitionOutDuration : 0;
 
         mBulletTimeUnit = aSpeedUnit;
         mBulletTimeDuration = aDuration;

@@ -173,11 +173,10 @@ public partial class Combatant : MonoBehaviour
 
     void OnTriggerExit(Collider aOther)
     {
-        // Exit goes by the collider's root object and its own layer, not by the child search used
-        // on enter.
-        GameObject o = aOther.transform.root.gameObject;
+        // The same search as on enter, so the object that was added is the one removed.
+        GameObject o = findGameObjectWithLayer(aOther.gameObject, gameObject.layer);
 
-        if (o.layer == gameObject.layer && o != gameObject)
+        if (o != null && o != gameObject)
         {
             if (o.tag == "Player" || o.tag == "Enemies")
             {

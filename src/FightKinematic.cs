@@ -27,8 +27,7 @@ public class FightKinematic : KinematicNode
 
     public override void onInit()
     {
-        // With no active weapon nothing starts, yet hasComplete and onComplete still use the
-        // weapon state.
+        // With no active weapon nothing starts, and onComplete has no weapon to end.
         if (mWeaponState.ActiveWeapon != null && Combatant.CanAttack) {
             mWeaponState.ActiveWeapon.beginUse(Mechanim, Action);
             Mechanim.CrossFade("combat", 0.2f);
@@ -54,7 +53,9 @@ public class FightKinematic : KinematicNode
 
     public override void onComplete()
     {
-        mWeaponState.ActiveWeapon.endUse();
+        if (mWeaponState.ActiveWeapon != null) {
+            mWeaponState.ActiveWeapon.endUse();
+        }
     }
 
     public void move(Vector3 translation)

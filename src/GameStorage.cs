@@ -31,9 +31,10 @@ public class GameStorage
                 continue;
             }
 
-            // Unknown names are skipped, so older saves with removed properties still load.
+            // Unknown names are skipped, so older saves with removed properties still load, and so
+            // are properties without a setter, which save writes too.
             PropertyInfo pi = resultType.GetProperty(nameVal[0]);
-            if (pi == null) {
+            if (pi == null || !pi.CanWrite) {
                 continue;
             }
 

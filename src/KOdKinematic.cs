@@ -140,14 +140,14 @@ public class KOdKinematic : KinematicNode
 
             // SFX trigger
             if (DecalImpactSFX != null) {
-                AudioSource.PlayClipAtPoint(DecalImpactSFX, Vector3.zero);
+                AudioSource.PlayClipAtPoint(DecalImpactSFX, transform.position);
             }
         }
 
         // SFX trigger
         else
         if (ImpactSFX != null) {
-            AudioSource.PlayClipAtPoint(ImpactSFX, Vector3.zero);
+            AudioSource.PlayClipAtPoint(ImpactSFX, transform.position);
         }
     }
 }

@@ -59,8 +59,7 @@ public class PlayerActionProxy : ActionProxy
                 mRunDelay = TouchInputWait;
             }
 
-            // This is counted down by the fixed step even though it runs in Update.
-            mRunDelay -= Time.fixedDeltaTime;
+            mRunDelay -= Time.smoothDeltaTime;
 			
 			// Character cannot run for a period after beginning a recovery move
 			//

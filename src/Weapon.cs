@@ -43,17 +43,20 @@ public class Weapon : MonoBehaviour
 	public void setKata(Animator aMechanim)
 	{
 		AnimatorOverrideController mech = aMechanim.runtimeAnimatorController as AnimatorOverrideController;
+		// clips hands back a copy, so the edited pairs are assigned back.
+		AnimationClipPair[] clips = mech.clips;
 		
 		if(IdleAnimation != null)
 		{
-			mech.clips[0].overrideClip = IdleAnimation;
-			mech.clips[1].overrideClip = IdleAnimation;
+			clips[0].overrideClip = IdleAnimation;
+			clips[1].overrideClip = IdleAnimation;
 		}
 		else
 		{
-			mech.clips[0].overrideClip = null;
-			mech.clips[1].overrideClip = null;
+			clips[0].overrideClip = null;
+			clips[1].overrideClip = null;
 		}
+		mech.clips = clips;
 	}
 	
 	/// <summary>
@@ -159,9 +162,10 @@ public class Weapon : MonoBehaviour
 			}
 			
 			// startupMove sets mCurrentFrames to 1, so the first tick reaches 0 and loads set 0.
-			// Both counters are decremented once because this tick already counts. Delay +
-			// Recovery must be positive. Translation (2,0,0) over 3 + 5 frames moves 0.25 per
-			// tick.
+			// Both counters are decremented once because this tick already counts; this tick's
+			// strike check has run, so the signal stays at 1 or more and a Delay of 1 strikes on
+			// the next tick. Delay + Recovery must be positive. Translation (2,0,0) over 3 + 5
+			// frames moves 0.25 per tick.
 			if(mCurrentFrames <= 0)
 			{
 				if(mMoveFramesetIndex < mMoveFramesetCount - 1)
@@ -171,7 +175,7 @@ public class Weapon : MonoBehaviour
 					mCurrentFrames = (f.Delay + f.Recovery);
 					mMoveFramesetTranslationSpeed = f.Translation / (float)mCurrentFrames;
 					--mCurrentFrames;
-					--mAttackSignalDelay;
+					mAttackSignalDelay = System.Math.Max(mAttackSignalDelay - 1, 1);
 					
 					scanForTelegraph(aAction);
 				}

@@ -49,7 +49,7 @@ public class YawTimer : MonoBehaviour
         // SmoothStep eases in and out between source and target yaw; the other axes keep their
         // current values.
         euler.y = Mathf.SmoothStep(RotationSource, RotationTarget, mUnit);
-        transform.rotation = Quaternion.Euler(euler);
+        transform.localRotation = Quaternion.Euler(euler);
     }
 
     public void onYawRetract()

@@ -68,6 +68,15 @@ public class FighterTests
         Level.InOrder(seen, "21 DamagedKinematic CamStateImpact jab", "8 DamagedKinematic CamStateImpact cross");
         // Never turned to face the screen.
         Assert.True(player.transform.forward.x > 0.99f);
+
+        // A jab with a Delay of 1 strikes too.
+        Input.SetButton("Punch", false);
+        Level.Run(60);
+        enemy.transform.position = new Vector3(1.2f, 0, 0);
+        Level.WeaponOf(player).Attacks[0].Frames[0].Delay = 1;
+        Level.Press("Punch");
+        Level.Run(10);
+        Assert.Equal(0, stats.Health);
     }
 
     [Fact]
@@ -196,6 +205,13 @@ public class FighterTests
         weaponry.armPrimaryWeapon();
         Assert.Equal("Fists(Clone)", weaponry.ActiveWeapon.name);
         Assert.NotSame(first, weaponry.ActiveWeapon);
+
+        // With no weapon armed, a punch goes into the fight state and out of it again.
+        weaponry.SecondaryWeapon = null;
+        weaponry.armSecondaryWeapon();
+        Level.Run(10);
+        Level.Press("Punch");
+        Level.InOrder(Level.Trace(30, () => Level.Node(player)), "FightKinematic", "IdleKinematic");
     }
 
     [Fact]

@@ -217,6 +217,10 @@ public class GameTests
         swing.ScaleEnd = new Vector3(2, 2, 2);
         swing.Speed = 1;
         YawTimer yaw = new GameObject("Yaw").AddComponent<YawTimer>();
+        // Under a parent turned 90 degrees, the yaw is turned under the parent.
+        YawTimer turned = new GameObject("Turned").AddComponent<YawTimer>();
+        turned.transform.parent = new GameObject("Stand").transform;
+        turned.transform.parent.rotation = Quaternion.Euler(0, 90, 0);
         XYDebug fly = new GameObject("Fly").AddComponent<XYDebug>();
         Level.Run(1);
 
@@ -225,6 +229,7 @@ public class GameTests
         Input.SetKey(KeyCode.D, true);
         Input.SetKey(KeyCode.W, true);
         yaw.beginYaw();
+        turned.beginYaw();
         Level.Run(1);
         Input.SetKey(KeyCode.D, false);
         Input.SetKey(KeyCode.W, false);
@@ -237,6 +242,7 @@ public class GameTests
         Assert.Equal(90 * 31 / 60f, swing.transform.localRotation.eulerAngles.y, 1);
         Assert.Equal(1 + 31 / 60f, swing.transform.localScale.x, 2);
         Assert.Equal(-1, yaw.transform.forward.x, 3);
+        Assert.Equal(1, turned.transform.forward.z, 3);
 
         // It holds for 3 s, then turns back.
         Level.Run(150);

@@ -4,14 +4,32 @@ using Xunit;
 
 public class RuleTests
 {
+    /// <summary>
+    /// A record with a getter-only property ahead of the one that is set.
+    /// </summary>
+    private class DoubledRecord : ISaveGameData
+    {
+        public int Doubled { get { return Best * 2; } }
+        public int Best { get; set; }
+        public string getGUID() { return "doubled"; }
+        public void setGUID(string aGUID) { }
+    }
+
     [Fact]
-    public void LoadingWithNothingSavedReturnsFalseAndLeavesTheTarget()
+    public void LoadingWithNothingSavedReturnsFalseAndSkipsWhatCannotBeSet()
     {
         PlayerPrefs.DeleteAll();
         PlayerRecord record = new PlayerRecord { BestDist = 5 };
         ISaveGameData target = record;
         Assert.False(GameStorage.load(ref target));
         Assert.Equal(5, record.BestDist);
+
+        ISaveGameData saved = new DoubledRecord { Best = 4 };
+        GameStorage.save(ref saved);
+        DoubledRecord loaded = new DoubledRecord();
+        target = loaded;
+        Assert.True(GameStorage.load(ref target));
+        Assert.Equal(4, loaded.Best);
     }
 
     [Fact]

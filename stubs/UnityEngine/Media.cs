@@ -34,7 +34,18 @@ namespace UnityEngine
             mClips = System.Array.ConvertAll(aOriginalClips, clip => new AnimationClipPair { originalClip = clip });
         }
 
-        public AnimationClipPair[] clips { get { return mClips; } }
+        /// <summary>
+        /// A copy of the pairs; assigning sets the override of each original clip given.
+        /// </summary>
+        public AnimationClipPair[] clips
+        {
+            get { return System.Array.ConvertAll(mClips, p => new AnimationClipPair { originalClip = p.originalClip, overrideClip = p.overrideClip }); }
+            set {
+                foreach (AnimationClipPair pair in value) {
+                    this[pair.originalClip.name] = pair.overrideClip;
+                }
+            }
+        }
 
         /// <summary>
         /// The override of the original clip of that name.
