@@ -107,7 +107,7 @@ public class Weapon : MonoBehaviour
 		mTotalFrames = mDelayFrames = 0;
 	}
 	
-	private static int COMAT_HASH = Animator.StringToHash("combat");
+	private static int COMBAT_HASH = Animator.StringToHash("combat");
 	private static int ATTACK_OPTION_HASH = Animator.StringToHash("AttackOption");
 	private static string[] ATTACK_CLIP = new string[]{"attack_template0","attack_template1"};
 	private int		mCrossfadeDir = -1;
@@ -121,7 +121,7 @@ public class Weapon : MonoBehaviour
 		aKinematic.AttackLerp = mCrossfadeAnim;
 		
 		// A strike that connected on the previous tick also queues a follow-up.
-		bool tfPressed = mHitConnected;
+		bool queueCombo = mHitConnected;
 		if(mTotalFrames > 0)
 		{
 			mTotalFrames--;
@@ -135,7 +135,7 @@ public class Weapon : MonoBehaviour
 				FrameSet f = mCurrentAttack.Frames[mMoveFramesetIndex];
 				// The frames left in this set over its Delay, clamped: Delay 4, Recovery 6 gives 1
 				// at 8 frames left and 0.5 at 2.
-				float remainder = Mathf.Clamp01((float)mCurrentFrames / (float)f.Delay);
+				float remainder = Mathf.Clamp01((float)mCurrentFrames / f.Delay);
 				aAction.CombatantInfo.telegraph(remainder,(mAttackSignalDelay == 0));
 			}
 			
@@ -155,9 +155,8 @@ public class Weapon : MonoBehaviour
 				
 				if(mHitConnected || wasInvincible)
 				{
-					Vector3 delta = mCurrentAttack.ImpactOffset;
-					aAction.spawnVFX(mCurrentAttack.ImpactVFX, delta);
-					tfPressed = true;
+					aAction.spawnVFX(mCurrentAttack.ImpactVFX, mCurrentAttack.ImpactOffset);
+					queueCombo = true;
 				}
 			}
 			
@@ -173,7 +172,7 @@ public class Weapon : MonoBehaviour
 					FrameSet f = mCurrentAttack.Frames[++mMoveFramesetIndex];
 					mAttackSignalDelay = f.Delay;
 					mCurrentFrames = (f.Delay + f.Recovery);
-					mMoveFramesetTranslationSpeed = f.Translation / (float)mCurrentFrames;
+					mMoveFramesetTranslationSpeed = f.Translation / mCurrentFrames;
 					--mCurrentFrames;
 					mAttackSignalDelay = System.Math.Max(mAttackSignalDelay - 1, 1);
 					
@@ -201,11 +200,11 @@ public class Weapon : MonoBehaviour
 			// Pressing within ComboWindow ticks of the end queues a follow-up.
 			if(combinedFrameCounts <= ComboWindow)
 			{
-				tfPressed = true;	
+				queueCombo = true;	
 			}
 		}
 		
-		if(tfPressed)
+		if(queueCombo)
 		{
 			// The queue is overwritten each time. With no button held the pick is null, which
 			// clears it.
@@ -347,7 +346,7 @@ public class Weapon : MonoBehaviour
 		mCrossfadeAnim = Mathf.Clamp(mCrossfadeAnim + dist, -1, 1);
 		if(!aMechanim.IsInTransition(0))
 		{
-			aMechanim.Play(COMAT_HASH);
+			aMechanim.Play(COMBAT_HASH);
 			aMechanim.SetFloat(ATTACK_OPTION_HASH, mCrossfadeAnim);
 		}
 	}
@@ -378,6 +377,6 @@ public class Weapon : MonoBehaviour
 		{
 			mech[ATTACK_CLIP[1]] = anim;
 		}
-		aMechanim.CrossFade(COMAT_HASH, 0.2f);
+		aMechanim.CrossFade(COMBAT_HASH, 0.2f);
 	}
 }
