@@ -21,7 +21,7 @@ public partial class Combatant : MonoBehaviour
 
     private float CharacterRadius = 0.3f;
 
-    private static int RAYCASTMASK = -1;
+    private static int RAYCAST_LAYER = -1;
 	
 	public CharacterStats EnemyStats
 	{
@@ -80,42 +80,42 @@ public partial class Combatant : MonoBehaviour
 
 
 
-        CameraStateMachine t = Camera.main.GetComponent<CameraStateMachine>();
+        CameraStateMachine cameraStateMachine = Camera.main.GetComponent<CameraStateMachine>();
 
-        if (t == null)
+        if (cameraStateMachine == null)
         {
             enabled = false;
             throw new UnityException("Darn it, cant find the Box collider, this is necessary to detect combatants nearby.");
         }
 
-        KinematicStateMachine K = GetComponent<KinematicStateMachine>();
+        KinematicStateMachine kinematicStateMachine = GetComponent<KinematicStateMachine>();
 
-        if (K == null)
+        if (kinematicStateMachine == null)
         {
             enabled = false;
             throw new UnityException("Darn it, cant find the Box collider, this is necessary to detect combatants nearby.");
         }
 
-        WeaponStateMachine w = GetComponent<WeaponStateMachine>();
+        WeaponStateMachine weaponStateMachine = GetComponent<WeaponStateMachine>();
 
-        if (w == null)
+        if (weaponStateMachine == null)
         {
             enabled = false;
             throw new UnityException("Darn it, cant find the Box collider, this is necessary to detect combatants nearby.");
         }
 
         mStats = GetComponent<CharacterStats>();
-        mCamStateMachine = t;
-        mKinematicStateMachine = K;
+        mCamStateMachine = cameraStateMachine;
+        mKinematicStateMachine = kinematicStateMachine;
         mCController = GetComponent<CharacterController>();
         mAction = GetComponent<ActionProxy>();
-        mWeaponry = w;
+        mWeaponry = weaponStateMachine;
 
-        // RAYCASTMASK is static, so the layer lookup runs once and every combatant shares it; -1
+        // RAYCAST_LAYER is static, so the layer lookup runs once and every combatant shares it; -1
         // means not yet set.
-        if (RAYCASTMASK == -1)
+        if (RAYCAST_LAYER == -1)
         {
-            RAYCASTMASK = LayerMask.NameToLayer("Default");
+            RAYCAST_LAYER = LayerMask.NameToLayer("Default");
         }
     }
 
@@ -301,9 +301,9 @@ public partial class Combatant : MonoBehaviour
 
             // An enemy at exactly this position normalizes to zero, gets a dot of 0 and is left
             // out.
-            float d2 = Vector3.Dot(transform.forward, (enemy.transform.position - transform.position).normalized );
+            float dot = Vector3.Dot(transform.forward, (enemy.transform.position - transform.position).normalized );
 
-            if (d2 >= .3f)
+            if (dot >= .3f)
             {
                 Combatant enemyCombatant = enemy.GetComponent<Combatant>();
 
@@ -313,9 +313,9 @@ public partial class Combatant : MonoBehaviour
 
                     Vector3 p1 = cc.ClosestPointOnBounds(enemy.transform.position);
 
-                    Vector3 dd = (p0 - p1);
+                    Vector3 gap = (p0 - p1);
 
-                    if (dd.sqrMagnitude < weaponRange && enemyCombatant.CanReceiveBlows)
+                    if (gap.sqrMagnitude < weaponRange && enemyCombatant.CanReceiveBlows)
                     {
                         result.Add(enemy);
                     }
@@ -361,7 +361,7 @@ public partial class Combatant : MonoBehaviour
 
             // The ground has no collider of its own, so a ground hit counts as blocked too.
             RaycastHit hit;
-            aIsBlocked = Physics.Raycast(transform.position, aNormal, out hit, aDist, 1 << RAYCASTMASK) &&
+            aIsBlocked = Physics.Raycast(transform.position, aNormal, out hit, aDist, 1 << RAYCAST_LAYER) &&
                 (hit.collider == null || hit.collider.gameObject != closest);
         }
         return closest;
