@@ -47,12 +47,7 @@ public class ActionProxy : MonoBehaviour
         get {
             // Blocking is left out on purpose, so a blocking character can still count as not in
             // combat.
-            bool isInCombat = IsPunching || IsKicking || IsSpecialMoving;
-            if (isInCombat) {
-                return true;
-            }
-
-            return false;
+            return IsPunching || IsKicking || IsSpecialMoving;
         }
     }
 

@@ -17,10 +17,9 @@ public class EnemyActionProxy : ActionProxy
     {
         init();
 
-        Camera mainCm = Camera.main;
         // The difficulty setting comes from a GamePrefs on the main camera; without one,
         // Difficulty fails.
-        prefs = mainCm.GetComponent<GamePrefs>();
+        prefs = Camera.main.GetComponent<GamePrefs>();
     }
 
     public float Difficulty

@@ -47,13 +47,11 @@ public class FightBehaviour : AINode
 	        // fighter.
 	        float absDist = Mathf.Abs(enemy.transform.position.x);
 
-	        float minR = sMinRange;
-	        float maxR = sMaxRange;
-	        float absR = Mathf.Min(maxR, Mathf.Max(absDist, minR));
+	        float absR = Mathf.Min(sMaxRange, Mathf.Max(absDist, sMinRange));
 
 	        // Clamped distance mapped onto 0..1. For example, x = 20.5 gives (20.5 - 6) / (35 - 6)
 	        // = 0.5.
-	        this.mRageScale = (absR - minR) / (maxR - minR);
+	        this.mRageScale = (absR - sMinRange) / (sMaxRange - sMinRange);
 	    }
 
         // Higher rage shortens the startup wait. Rage 0 waits the full 4 s, rage 0.5 waits 2 s,
@@ -111,8 +109,8 @@ public class FightBehaviour : AINode
             // Integer Range excludes its upper bound. At rage 0 the dice is 0..14, so punch, kick
             // and block each have a 1 in 15 chance. At rage 1 it is 0..2, so one of the three is
             // always chosen.
-            float z = Mathf.Lerp(15, 3, mRageScale);
-            int dice = UnityEngine.Random.Range(0, (int)Mathf.Floor(z));
+            float diceSides = Mathf.Lerp(15, 3, mRageScale);
+            int dice = UnityEngine.Random.Range(0, (int)Mathf.Floor(diceSides));
 
             Action.IsPunching = this.Punching   = (dice == 0);
             Action.IsKicking  = this.Kicking    = (dice == 1);
@@ -138,9 +136,9 @@ public class FightBehaviour : AINode
             // node name starts with 'F' and the target is closer than 0.8.
             if (mTelegraphWindow > 0 && (Action.Kinematics.ActiveNodeName[0] == 'F') && mDistToTarget < 0.8f)
             {
-                int z = UnityEngine.Random.Range(0, 100);
+                int roll = UnityEngine.Random.Range(0, 100);
                 // Values 11..99 out of 0..99 pass, so slow motion plays about 89% of the time.
-                if (z > 10)
+                if (roll > 10)
                 {
                     mBulletTime.slowDownTo(0.5f, 1.0f, 0.1f, 0.1f);
                 }
