@@ -18,7 +18,7 @@ public class Advertising : MonoBehaviour {
     {
         //Show ADS
         Debug.Log("Showing Ad Banner");
-        AdMobPlugin gAdMobBanner = GameObject.Find("AdBanner").GetComponent<AdMobPlugin>() as AdMobPlugin;
-        gAdMobBanner.enabled = true;
+        AdMobPlugin adMobBanner = GameObject.Find("AdBanner").GetComponent<AdMobPlugin>();
+        adMobBanner.enabled = true;
     }
 }

@@ -58,12 +58,12 @@ public class KOdKinematic : KinematicNode
         Controller.Move(mVelocity * Time.timeScale);
 
         // This is a fix for -VERY- nasty actors falling into ground
-        RaycastHit aHit;
-        // A missed raycast leaves aHit.distance at zero, so the clamp below then caps at height
+        RaycastHit hit;
+        // A missed raycast leaves hit.distance at zero, so the clamp below then caps at height
         // plus MaxThrowHeight.
-        Physics.Raycast(transform.position, Vector3.down, out aHit);
+        Physics.Raycast(transform.position, Vector3.down, out hit);
         // For example, y 2 with ground 1.5 below and MaxThrowHeight 1 caps y at 1.5.
-        float distToGround = transform.position.y-aHit.distance + MaxThrowHeight;
+        float distToGround = transform.position.y-hit.distance + MaxThrowHeight;
 
         // Actor's position frequently jitters- haven't figured out why yet
         transform.position = 
@@ -103,7 +103,7 @@ public class KOdKinematic : KinematicNode
         //
         if (!mParticleTriggered && mElapsed > ParticleDelay) {
             mParticleTriggered = true;
-            triggerParticles(aHit.distance);
+            triggerParticles(hit.distance);
         }
     }
 
